@@ -28,7 +28,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }

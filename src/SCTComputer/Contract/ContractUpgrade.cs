@@ -134,7 +134,7 @@ namespace SCTComputer.Contract
                 pool.Remove(type);
 
                 // Example: target 400, factor 0.30 and unit value 10 give 12.
-                int quantity = Mathf.CeilToInt((int)target * factor / Value(type));
+                int quantity = (int)Math.Ceiling((int)target * (decimal)factor / Value(type));
                 // Between 3 and half the deposits. Example: 20 available caps 12 at 10.
                 quantity = Mathf.Clamp(quantity, 3, Mathf.Max(3, available[type] / 2));
 
