@@ -9,7 +9,7 @@ namespace Il2CppSystem.Collections.Generic
     public class List<T> : System.Collections.Generic.List<T> { }
 }
 
-public enum UpgradeType { Drill, Battery, Scanner }
+public enum UpgradeType { Drill, Battery }
 
 public enum ResourceType { Stone, Ruby, Emerald, Sapphire, Diamond, DragonScale }
 
