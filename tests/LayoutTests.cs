@@ -106,6 +106,10 @@ public class LayoutTests
         Assert.Equal(7.5f, Frame(EventType.MouseDrag, 150));
         Assert.Equal(7.5f, Frame(EventType.MouseUp, 150));
         Assert.Equal(7.5f, Frame(EventType.MouseDrag, 20));
+        GUI.enabled = false;
+        Assert.Equal(7.5f, Frame(EventType.MouseDown, 50));
+        Assert.Equal(7.5f, Frame(EventType.MouseDrag, 100));
+        GUI.enabled = true;
     }
 
     [Fact]
@@ -119,6 +123,12 @@ public class LayoutTests
             layout.Begin(new Rect(0, 0, 200, 100), 5);
             text = layout.TextField(text, 2);
         }
+        GUI.enabled = false;
+        Frame(Send(EventType.MouseDown, 50, 10));
+        Frame(new Event { type = EventType.KeyDown, character = 'x' });
+        GUI.enabled = true;
+        Assert.False(SctLayout.IsTyping);
+        Assert.Equal("", text);
         Frame(Send(EventType.MouseDown, 50, 10));
         Assert.True(SctLayout.IsTyping);
         foreach (char c in "abc")

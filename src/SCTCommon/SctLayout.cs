@@ -303,9 +303,9 @@ namespace SCTCommon
             }
 
             Event e = Event.current;
-            // A press anywhere in the row grabs the slider. A release clears it only if this
-            // slider holds the grab.
-            if (e.type == EventType.MouseDown && SctGui.Contains(r, e.mousePosition)) { _activeSlider = key; SctGui.Use(e); }
+            // A press anywhere in the row grabs the slider, unless the GUI is disabled. A release
+            // clears it only if this slider holds the grab.
+            if (GUI.enabled && e.type == EventType.MouseDown && SctGui.Contains(r, e.mousePosition)) { _activeSlider = key; SctGui.Use(e); }
             else if (e.type == EventType.MouseUp && _activeSlider == key) { _activeSlider = null; SctGui.Use(e); }
             // Used is accepted as well, so the press that grabbed the slider also moves the value,
             // even after being consumed above.
@@ -332,7 +332,7 @@ namespace SCTCommon
             Event e = Event.current;
             if (e.type == EventType.MouseDown)
             {
-                if (SctGui.Contains(r, e.mousePosition)) { _focusedField = key; focused = true; SctGui.Use(e); }
+                if (GUI.enabled && SctGui.Contains(r, e.mousePosition)) { _focusedField = key; focused = true; SctGui.Use(e); }
                 else if (focused) { _focusedField = null; focused = false; }
             }
 
