@@ -116,7 +116,7 @@ namespace SCTComputer.Contract
             // sequence distinct from one seeded with the bare map seed.
             var rng = new System.Random(manager._seed ^ 0x5C7C0);
             // A quota of zero or less falls back to 400.
-            double target = quota > 0 ? quota : 400;
+            int target = quota > 0 ? quota : 400;
 
             // Ressources réellement présentes sur CETTE carte et suffisamment abondantes pour
             // livrer sans que la mine soit entièrement consacrée à ce seul contrat.
@@ -134,7 +134,7 @@ namespace SCTComputer.Contract
                 pool.Remove(type);
 
                 // Example: target 400, factor 0.30 and unit value 10 give 12.
-                int quantity = (int)Math.Ceiling((int)target * (decimal)factor / Value(type));
+                int quantity = (int)Math.Ceiling(target * (decimal)factor / Value(type));
                 // Between 3 and half the deposits. Example: 20 available caps 12 at 10.
                 quantity = Mathf.Clamp(quantity, 3, Mathf.Max(3, available[type] / 2));
 
